@@ -51,6 +51,9 @@ public class CtrlInUDP : CtrlIn
         client = new UdpClient(8051);
         // Receive waits at most 100 ms. On timeout readIn logs the exception and returns false.
         client.Client.ReceiveTimeout = 100;
+        // The socket's own finalizer would close it before the last packet is sent from ours; its
+        // handle is still closed after that.
+        GC.SuppressFinalize(client.Client);
         epOut = new IPEndPoint(IPAddress.Parse("127.0.0.1"), 8052);
         epIn = new IPEndPoint(IPAddress.Parse("127.0.0.1"), 8080);
         // After connecting, queued packets are drained until one receive times out, then a zero
