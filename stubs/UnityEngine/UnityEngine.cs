@@ -57,7 +57,7 @@ namespace UnityEngine
 
     public static class Time
     {
-        /// <summary>Set by the player before each frame.</summary>
+        /// <summary>Set by the player once its scripts have started.</summary>
         public static float deltaTime;
     }
 
