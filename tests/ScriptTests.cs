@@ -28,6 +28,16 @@ public class ScriptTests
     }
 
     [Fact]
+    public void TrackMatchesACarBehindTheStartOnTheClosingSegment()
+    {
+        var track = new Track();
+        using var log = File.Create(Path.GetTempFileName(), 4096, FileOptions.DeleteOnClose);
+        track.find_me_on_track(-0.5f, 0f, log);
+        Assert.Equal(-0.5f, track.Pos_On_Track.x, 2);
+        Assert.InRange(track.Querablage, -0.05f, 0.05f);
+    }
+
+    [Fact]
     public void TrackWrapsPastTheLastPointWithTheHeadingContinuous()
     {
         var track = new Track();
