@@ -81,7 +81,7 @@ public class Track {
             float matchK = lastK + dl / ds0;
             // The modulo wraps the index around the closed track, behind its start as well.
             int inf = (int)((Math.Floor(matchK) % traj_len + traj_len) % traj_len);
-            int sup = (int)(((Math.Floor(matchK) + 1) % traj_len + traj_len) % traj_len);      // matching
+            int sup = (inf + 1) % traj_len;      // matching
             // Fraction of the segment projected from the car. It can fall outside 0..1.
             float fac = Vector2.Dot(traj_pos[sup] - traj_pos[inf], pos - traj_pos[inf]) / ds0 / ds0;   // factor for interpolation
             Pos_On_Track = traj_pos[inf] * (1 - fac) + traj_pos[sup] * (fac);
