@@ -1,5 +1,4 @@
 using UnityEngine;
-using Debug = UnityEngine.Debug;
 using System.Net;
 using System.Net.Sockets;
 using System;

@@ -1,5 +1,4 @@
-using File = System.IO.File;
-using FileStream = System.IO.FileStream;
+using System.IO;
 using System;
 using System.Text;
 using UnityEngine;
