@@ -108,9 +108,8 @@ public class Track {
             Querablage = Vector2.Dot(Pos_On_Track - pos, new Vector2(-Mathf.Sin(Psi), Mathf.Cos(Psi)));
 
             // write info for offline analysis
-            info = string.Empty;
             // lastK*ds0 approximates the arc length along the trajectory.
-            info = info + "," + (lastK * ds0)
+            info = "," + (lastK * ds0)
                 + "," + X
                 + "," + Y
                 + "," + Psi;
